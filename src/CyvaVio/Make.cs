@@ -434,8 +434,8 @@ namespace CyvaVio
                     }
                     else
                     {
-                        // Runner records with "7" at offset 30 are left out of the count.
-                        if (Hanyou.LeftSC(sestr, 30, 1) != "7")
+                        // Only runner records with "7" (final results) at offset 30 are counted.
+                        if (Hanyou.LeftSC(sestr, 30, 1) == "7")
                         {
                             sedata.Add(sestr);
                         }
