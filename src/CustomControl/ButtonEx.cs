@@ -236,6 +236,8 @@ namespace CustomControl
         #region "変数"
         bool OnMouseFlag = false;
         public bool LastEnabled = true;
+        //チェックマーク画像（最初の描画で一度だけ読み込む）
+        static Bitmap frImageLoad;
         #endregion
         /// <summary>
         /// The defaults are a 100×32 hand-cursor button using the shared GDI font, 14 pt bold.
@@ -287,6 +289,7 @@ namespace CustomControl
 
                 var size = TGDI.GetRegions(g, fnt, Caption);
                 Height = (int)(size.Height * 1.5);
+                fnt.Dispose();
 
             }
 
@@ -322,6 +325,7 @@ namespace CustomControl
                     GraphicsPath gp = TGDI.GetRoundRect(Rct, 5);
 
                     g.FillPath(Brushes.Black, gp);
+                    gp.Dispose();
                     Rct = new Rectangle(0, FDown ? 3 : 0, this.Width - 1, this.Height - 4);
                     gp = TGDI.GetRoundRect(Rct, 5);
                     // When DownColor equals ButtonColor, a held DownButton gets a flat fill with
@@ -368,6 +372,7 @@ namespace CustomControl
                     // on the face when it moves.
                     g.DrawLine(prP, 4, FDown ? 4 : 1, Width - 5, FDown ? 4 : 1);
                     g.DrawLine(prP, 1, FDown ? 6 : 3, 1, Height - (FDown ? 4 : 6));
+                    prP.Dispose();
 
                     // The darker pen (col - 32) draws the lower and right edges, giving the
                     // lit-from-top-left look.
@@ -375,6 +380,7 @@ namespace CustomControl
                     g.DrawLine(prP, 4, Height - (FDown ? 2 : 5), Width - 5, Height - (FDown ? 2 : 5));
                     g.DrawLine(prP, Width - 2, FDown ? 6 : 3, Width - 2, Height - (FDown ? 4 : 6));
                     prP.Dispose();
+                    gp.Dispose();
 
                 }
                 else
@@ -421,9 +427,11 @@ namespace CustomControl
                     // The outline moves and shrinks with the face: up it is 0..Height-1, and down
                     // it starts at y 3.
                     g.DrawRectangle(pen, 0, FDown ? 3 : 0, Width - 1, Height - (FDown ? 4 : 1));
+                    pen.Dispose();
                     pen = new Pen(col, 1);
                     g.DrawLine(pen, 1, FDown ? 4 : 1, Width - 2, FDown ? 4 : 1);
                     g.DrawLine(pen, 1, FDown ? 4 : 1, 1, Height - (FDown ? 2 : 5));
+                    pen.Dispose();
 
                     pen = new Pen(TGDI.ChangeColor(col, -32), 1);
                     g.DrawLine(pen, 1, Height - (FDown ? 2 : 5), Width - 2, Height - (FDown ? 2 : 5));
@@ -476,11 +484,13 @@ namespace CustomControl
                     new Pen(TGDI.ChangeColor(col, 32), 1);
                 g.DrawLine(prP, 4, 1, Width - 6, 1);
                 g.DrawLine(prP, 1, 4, 1, Height - 6);
+                prP.Dispose();
                 prP = (FDown && FButtonMode != Mode.CheckBox) ? new Pen(TGDI.ChangeColor(col, 32), 1) :
                     new Pen(TGDI.ChangeColor(col, -32), 1);
                 g.DrawLine(prP, 4, Height - 2, Width - 4, Height - 2);
                 g.DrawLine(prP, Width - 2, 4, Width - 2, Height - 6);
                 prP.Dispose();
+                gp.Dispose();
             }
             else
             {
@@ -523,6 +533,7 @@ namespace CustomControl
                     g.SmoothingMode = SmoothingMode.AntiAlias;
                     Pen prP = new Pen(Color.Black);
                     g.DrawRectangle(prP, 0, 0, Width - 1, Height - 1);
+                    prP.Dispose();
                     // The black frame is drawn over again in the fill color darkened by 112, so it
                     // keeps the button's hue. The inner light and dark lines then give the bevel.
                     prP = new Pen(TGDI.ChangeColor(col, -112), 1);
@@ -530,10 +541,12 @@ namespace CustomControl
                     g.DrawLine(prP, Width - 1, 0, Width - 1, Height - 1);
                     g.DrawLine(prP, 0, 0, 0, Height - 1);
                     g.DrawLine(prP, 0, Height - 1, Width - 1, Height - 1);
+                    prP.Dispose();
                     prP = (FDown && FButtonMode != Mode.CheckBox) ? new Pen(TGDI.ChangeColor(col, -48), 1) :
                         new Pen(TGDI.ChangeColor(col, 48), 1);
                     g.DrawLine(prP, 1, 1, Width - 2, 1);
                     g.DrawLine(prP, 1, 1, 1, Height - 2);
+                    prP.Dispose();
                     prP = (FDown && FButtonMode != Mode.CheckBox) ? new Pen(TGDI.ChangeColor(col, 48), 1) :
                         new Pen(TGDI.ChangeColor(col, -48), 1);
                     g.DrawLine(prP, 1, Height - 2, Width - 2, Height - 2);
@@ -589,7 +602,8 @@ namespace CustomControl
                 // The bitmap is a grid of 12×12 cells. The column picks checked (x 12) or
                 // unchecked (x 0), and the row picks enabled (y 0) or disabled (y 12). The glyph
                 // is drawn at x 8..20, and the caption starts at x 28.
-                Bitmap frImageLoad = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("MakeControl.Control.CheckBox.bmp"));
+                if (frImageLoad == null)
+                    frImageLoad = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("MakeControl.Control.CheckBox.bmp"));
                 int defx = FDown ? 12 : 0;
                 int defy = Enabled ? 0 : 12;
                 g.DrawImage(frImageLoad, new Rectangle(8, (Height - 12) / 2, 12, 12), defx, defy, 12, 12, GraphicsUnit.Pixel);
@@ -728,6 +742,8 @@ namespace CustomControl
                 OnMouseClick(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
                 base.OnKeyDown(e);
             }
+            else
+                base.OnKeyDown(e);
         }
 
         protected override

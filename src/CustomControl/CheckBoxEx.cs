@@ -89,6 +89,8 @@ namespace CustomControl
         /// </summary>
         public bool LastEnabled = true;
         private bool OnMouseFlag;
+        //チェックマーク画像（最初の描画で一度だけ読み込む）
+        private static Bitmap bitmap;
 
         /// <summary>
         /// CheckBoxコンポーネント
@@ -132,6 +134,8 @@ namespace CustomControl
                 RectangleF r = TGDI.GetRegions(g, font, Caption);
                 Width = (int)r.Width + 28;
                 Height = (int)(r.Height * 1.5);
+                font.Dispose();
+                sf.Dispose();
             }
 
             // The parent is drawn first so that a skipped background fill leaves the parent
@@ -168,8 +172,9 @@ namespace CustomControl
                 font = new Font(fontname, StringSize);
 
             // The sheet is read as 12x12 cells, with the column chosen by checked state and the
-            // source row by enabled state. A new bitmap is loaded on every paint.
-            Bitmap bitmap = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("CyvaVio.Control.CheckBox.bmp"));
+            // source row by enabled state. The sheet is loaded once, on the first paint.
+            if (bitmap == null)
+                bitmap = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("CyvaVio.Control.CheckBox.bmp"));
             RectangleF rs;
             int StringPointY;
 
@@ -204,7 +209,7 @@ namespace CustomControl
             }
 
             //チェックマーク画像
-            g.DrawImage(bitmap, new Rectangle(4, (Height - 12) / 2, 12, 12), FChecked ? 12 : 0, Enabled ? 0 : 1, 12, 12, GraphicsUnit.Pixel);
+            g.DrawImage(bitmap, new Rectangle(4, (Height - 12) / 2, 12, 12), FChecked ? 12 : 0, Enabled ? 0 : 12, 12, 12, GraphicsUnit.Pixel);
 
             if (Caption != "")
             {
@@ -289,7 +294,10 @@ namespace CustomControl
 
             //Enterキー、フォーカスあり
             if (!TabStop || !Focused || e.KeyData != Keys.Return)
+            {
+                base.OnKeyDown(e);
                 return;
+            }
 
             // This runs the same path as a left press so keyboard and mouse toggling raise the
             // same events. The coordinates are zero.

@@ -345,7 +345,7 @@ namespace CustomControl
             if (this.RowCount < 0) return ret;
 
             for (int i = 0; i < this.RowCount; i++)
-                ret.Add(Rows[i].Cells[0].Value.ToString());
+                ret.Add(Convert.ToString(Rows[i].Cells[0].Value));
 
             return ret;
         }

@@ -1076,8 +1076,18 @@ namespace CyvaVio
                     StopSetup();
                     return;
                 }
+                //データ更新開始
+                StartSetup("データ更新開始");
+
                 //ダウンロードを開始
-                SetupMain();
+                if (SetupMain() == false)
+                {
+                    StopSetup();
+                    return;
+                }
+
+                //データ更新終了
+                EndSetup();
             }
         }
 
@@ -1614,6 +1624,11 @@ namespace CyvaVio
 
                 cnt++;
                 PB_Bar.Position = cnt;
+            }
+            //中止、エラーで抜けた場合もJV-Linkを閉じる
+            if (breakflag == true || errorflag == true)
+            {
+                JVLink.JVClose();
             }
             // The stop box is disabled before post-processing, so stopping is no longer possible
             // from here.
@@ -2334,8 +2349,8 @@ namespace CyvaVio
                 len = Hanyou.ByteLength(str);
                 if (GetJVDataLength(did) != len)
                 {
-                    str = "";
                     AddLog("データ不備 : " + did + " " + GetJVDataCode(did, str) + "(" + len.ToString() + ")", false);
+                    str = "";
                     return false;
                 }
             }
@@ -2684,7 +2699,7 @@ namespace CyvaVio
         /// <summary>
         /// Reloads the seven lists that SaveIndexData left in Tmp, so keys gathered before an
         /// interrupted run are still merged by the next MakeIndexData. A missing file means an
-        /// empty list.
+        /// empty list. A first-time setup, whose indexes MakeAllIndexData rebuilds, keeps only BH.
         /// </summary>
         private bool LoadIndexData()
         {
@@ -2695,7 +2710,7 @@ namespace CyvaVio
             {
                 if (i < 6 && setupFlag == true)
                 {
-                    return true;
+                    continue;
                 }
 
                 switch (i)
@@ -2727,7 +2742,7 @@ namespace CyvaVio
 
         /// <summary>
         /// Writes the seven in-memory lists to Tmp after each downloaded request. An empty list is
-        /// not written, so any older file for it is left as it is.
+        /// not written, so any older file for it is left as it is. A first-time setup writes only BH.
         /// </summary>
         private bool SaveIndexData()
         {
@@ -2739,7 +2754,7 @@ namespace CyvaVio
             {
                 if (i < 6 && setupFlag == true)
                 {
-                    return true;
+                    continue;
                 }
 
                 switch (i)
@@ -3012,7 +3027,7 @@ namespace CyvaVio
             //終了してかつ更新フラグがあれば更新
             if (breakflag == false && updateflag == false)
             {
-                UpdateKakoData(kakolist);
+                updateflag = !UpdateKakoData(kakolist);
                 PB_Bar.Position = PB_Bar.Max;
             }
             kakolist.Dispose();
@@ -3045,13 +3060,14 @@ namespace CyvaVio
             int tmpadd = 0;
             int tmpupdate = 0;
             int tmpdelete = 0;
+            int kcnt = 0;
             TStringList ka = new TStringList();
 
             kakolist.list = kakolist.list.OrderBy(kk => Hanyou.LeftSC(kk, 0, 4) + Hanyou.LeftSC(kk, 7, 1)).ToList();
 
             foreach (string k in kakolist.list)
             {
-                if ((kakolist.list.Count + 1) % 1000 == 1)
+                if ((++kcnt) % 1000 == 1)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     if (CB_Stop.Checked == true)
@@ -3070,7 +3086,12 @@ namespace CyvaVio
                 {
                     if (kaname != "" & updatekaflag == true)
                     {
-                        ka.SaveToFile(kaname, null);
+                        if (ka.SaveToFile(kaname, null) == false)
+                        {
+                            AddLog("ファイル保存失敗 : " + kaname, false);
+                            errflag = true;
+                            break;
+                        }
                         ka.list.Clear();
                         if (testFlag == true)
                         {
@@ -3148,9 +3169,14 @@ namespace CyvaVio
                     }
                 }
             }
-            if (kaname != "" & updatekaflag == true)
+            //読込失敗で中断した場合、前のファイルを空で上書きしない
+            if (errflag == false && kaname != "" & updatekaflag == true)
             {
-                ka.SaveToFile(kaname, null);
+                if (ka.SaveToFile(kaname, null) == false)
+                {
+                    AddLog("ファイル保存失敗 : " + kaname, false);
+                    errflag = true;
+                }
                 if (testFlag == true)
                 {
                     AddLog(string.Format("過去成績 更新 {0, 6}件 / 追加 {1, 6}件 / 削除 {2, 6}件 {3}",
@@ -3612,8 +3638,10 @@ namespace CyvaVio
                 bool babaflag = false;
                 bool updateindex = false;
                 List<string> tmplist = null;
+                //合計には、このバッチの分だけを加える
+                int preadd = readaddCount, preupdate = readupdateCount, predelete = readdeleteCount;
 
-                while (keyp < buffList.Count)
+                while (ret == true && keyp < buffList.Count)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     string did = Hanyou.LeftSC(buffList[keyp], 0, 2);
@@ -3914,11 +3942,11 @@ namespace CyvaVio
                 AddLog(string.Format("データ      追加{0, 7}件 更新{1, 7}件 削除{2, 7}件 　{3, 4}ファイル更新",
                     readaddCount, readupdateCount, readdeleteCount, readupdateFiles), true);
 
-                totalupdateFiles += readupdateFiles;
+                totalupdateFiles += readupd;
 
-                totaladdCount += readaddCount;
-                totalupdateCount += readupdateCount;
-                totaldeleteCount += readdeleteCount;
+                totaladdCount += readaddCount - preadd;
+                totalupdateCount += readupdateCount - preupdate;
+                totaldeleteCount += readdeleteCount - predelete;
 
                 //バッファクリア
                 buffList.Clear();

@@ -99,10 +99,11 @@ namespace CyvaVio
                     string[] jclist;
                     if (codeList == null)
                     {
-                        // With no code list, the meeting keys come from whatever race records
-                        // tempra_str currently holds. Only records with "7" at offset 18 are used,
+                        // With no code list, the meeting keys come from this month's race records,
+                        // read here. Only records with "7" at offset 18 are used,
                         // and only those whose year and month match this iteration. A key is the
                         // year and month (six characters) plus the two-character course code.
+                        if (tempra_str.LoadFromFile(Form1.DataPath + string.Format("RA\\RA{0, 4}{1:D2}a.dat", year, month), null) == false) { return false; }
                         jclist = tempra_str.list.Where(c => c.Substring(18, 1) == "7" && Hanyou.ToIntDef(c.Substring(2, 4), 0) == year && Hanyou.ToIntDef(c.Substring(6, 2), 0) == month).Select(s => s.Substring(2, 6) + s.Substring(10, 2)).Distinct().ToArray();
                     }
                     else

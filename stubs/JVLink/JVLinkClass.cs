@@ -4,7 +4,7 @@
 // folder named by JVLINK_STORE, one sub-folder per dataspec, each file holding raw records one per
 // line in Shift_JIS, named by its two-character record id and 14-digit timestamp
 // (RA20240407170000.txt). The subscription stays in force: without it JVOpen refuses with -303,
-// and no service key is ever stored.
+// and no service key is ever stored. Like JV-Link, it refuses a JVOpen before JVClose (-202).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,6 +55,8 @@ namespace JVDTLabLib
             lastfiletimestamp = "";
             if (!inited)
                 return -201;
+            if (opened)
+                return -202;
             if (!Subscribed)
                 return -303;
             if (dataspec == null || !Regex.IsMatch(dataspec, "^([A-Z0-9]{4})+$"))

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Drawing;
 using Xunit;
 
 namespace CyvaVio.Tests
@@ -67,6 +68,14 @@ namespace CyvaVio.Tests
                 Assert.Contains(app.Log, l => l.Contains("JVOpen(-303) Data Lab.サービスキーが設定されていません。"));
                 Assert.Contains(app.Log, l => l.Contains("データ更新 中止"));
                 Assert.False(app.Get<bool>("WorkFlag"));
+                // The stop box is left disabled, and shows the gray cell of the check-box sheet.
+                CustomControl.CheckBoxEx stop = app.Get<CustomControl.CheckBoxEx>("CB_Stop");
+                Assert.False(stop.Enabled);
+                using (Bitmap b = new Bitmap(stop.Width, stop.Height))
+                {
+                    stop.DrawToBitmap(b, new Rectangle(0, 0, b.Width, b.Height));
+                    Assert.Equal(Color.FromArgb(160, 160, 160).ToArgb(), b.GetPixel(9, (stop.Height - 12) / 2).ToArgb());
+                }
                 // Only the settings written before the download are there.
                 Assert.Equal(new[] { "Dloption.dat", "Setupfd.dat" },
                     Directory.GetFiles(App.Data(""), "*", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(f => f));
@@ -162,6 +171,9 @@ namespace CyvaVio.Tests
                 app.Click("B_Folder_MouseClick");
                 Assert.Contains("[Data]" + folder + "\\", File.ReadAllLines(app.Home + "Umatomo/Valtetra2EX_DataPath.dat"));
                 Assert.Contains(app.Log, l => l.Contains("JVOpen DATAOPTION"));
+                Assert.Contains(app.Log, l => l.Contains("データ更新　完了"));
+                Assert.Equal("新しいデータはありません。", app.Info);
+                Assert.False(app.Get<bool>("WorkFlag"));
             }
         }
 
@@ -183,6 +195,27 @@ namespace CyvaVio.Tests
                 Assert.True((bool)app.Call("SetupMain"));
                 Assert.True(File.Exists(App.Data("Fromdate.dat")));
             }
+
+            // A setup that fails after RACE keeps the races for track correction in Tmp, and the
+            // next start resumes it and makes the track-correction files.
+            string store = App.CopyStore();
+            Directory.CreateDirectory(store + "TOKU");
+            File.WriteAllText(store + "TOKU/TK20240410000000.txt", "TK1\r\n");
+            string home;
+            using (App app = NewSetup(true, store))
+            {
+                home = app.Home;
+                Assert.Contains(app.Log, l => l.Contains("データ不備 : TK"));
+                Assert.True(File.Exists(App.Data("Tmp/BHidx.tmp")));
+                Assert.False(File.Exists(App.Data("Time/T2024.dat")));
+            }
+            File.Delete(store + "TOKU/TK20240410000000.txt");
+            using (App app = new App(true, store, home))
+            {
+                app.Start();
+                Assert.Contains(app.Log, l => l.Contains("データ更新　完了"));
+                Assert.Equal("T0407050874", File.ReadAllText(App.Data("Time/T2024.dat")).Trim());
+            }
         }
 
         [Fact]
@@ -190,10 +223,13 @@ namespace CyvaVio.Tests
         {
             using (App app = NewSetup(false))
             {
+                // A row with no value is saved as an empty line.
+                app.Get<CustomControl.ListGrid>("LG_Log").Add(null);
                 app.DialogPath = App.NewDir() + "log.txt";
                 app.Click("B_SaveLog_MouseClick");
                 Assert.Contains("ログを保存しました。" + app.DialogPath, app.Messages);
                 Assert.Equal(app.Log, File.ReadAllLines(app.DialogPath, Encoding.UTF8));
+                Assert.Equal("", app.Log.Last());
             }
         }
 

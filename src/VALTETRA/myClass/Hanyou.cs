@@ -176,7 +176,7 @@ namespace VALTETRA.myClass
         /// <summary>
         /// Returns 0 when str is not a circled number from 1 to 20.
         /// </summary>
-        public static int MaruSuuji(string str) { return "①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳".IndexOf(str, StringComparison.Ordinal) + 1; }
+        public static int MaruSuuji(string str) { return str.Length == 1 ? "①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳".IndexOf(str, StringComparison.Ordinal) + 1 : 0; }
         //全角数字
         public static string Suuji(int no)
         {
@@ -474,7 +474,7 @@ namespace VALTETRA.myClass
         public static float ToFloatDef(this string s, float def) { float i; if (!float.TryParse(s, out i)) return def; return i; }
         public static double ToDoubleDef(this string s, double def) { double i; if (!double.TryParse(s, out i)) return def; return i; }
         //文字数 < 位置 だったら、既定値が返る
-        public static bool ToBoolDef(this string str, int pos, bool def) { if (ByteLength(str) < pos + 1) return def; return str.Substring(pos, 1) == "1" ? true : false; }
+        public static bool ToBoolDef(this string str, int pos, bool def) { if (str.Length < pos + 1) return def; return str.Substring(pos, 1) == "1" ? true : false; }
         /// <summary>
         /// Text that fails to parse, including an out-of-range value, returns def.
         /// </summary>
@@ -962,8 +962,8 @@ namespace VALTETRA.myClass
                 pad = 0;
                 // A single digit right after % sets the zero-padding width for a decimal field. It
                 // has no effect on hex output or on non-numeric text, which is copied as it
-                // stands.
-                if (url.Substring(pos, 1).ToIntDef(-1) >= 0)
+                // stands. A digit that ends url is copied as text, like an unknown letter.
+                if (pos + 1 < max && url.Substring(pos, 1).ToIntDef(-1) >= 0)
                 {
                     pad = url.Substring(pos, 1).ToIntDef(0);
                     pos++;
