@@ -2963,10 +2963,10 @@ namespace CyvaVio
                                 racekey += Hanyou.LeftSC(rsr, 897, 2);
                             }
                             racekey += Hanyou.LeftSC(rsr, 903, 1);
-                            int syubetu = Hanyou.ToIntDef(Hanyou.LeftSC(rsr, 721, 2), 0);
-                            // Race types 1–22, and types 50 and above with a non-"0" character at
+                            int track = Hanyou.ToIntDef(Hanyou.LeftSC(rsr, 721, 2), 0);
+                            // Track codes 1–22, and codes 50 and above with a non-"0" character at
                             // 904, take the character at 904. All others take 905.
-                            if ((syubetu > 0 && syubetu < 23) || (syubetu >= 50 && Hanyou.LeftSC(rsr, 904, 1) != "0"))
+                            if ((track > 0 && track < 23) || (track >= 50 && Hanyou.LeftSC(rsr, 904, 1) != "0"))
                             {
                                 racekey += Hanyou.LeftSC(rsr, 904, 1);
                             }

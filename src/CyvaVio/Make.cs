@@ -286,7 +286,7 @@ namespace CyvaVio
             float dtime = 0;
 
             string tempstr3, tempstr2, tempstr1;
-            int kakuteicount, r_rank, horse_count, r_timelimit, r_kyori, r_track;
+            int agari3f, r_track, horse_count, r_jouken, r_kyori, r_shubetu;
             
 
             bool dfuritsuflag;
@@ -299,7 +299,7 @@ namespace CyvaVio
 
             // This flushes the day that has just ended into tList and pList. It runs at each date
             // change and once after the loop, so the final day is not lost.
-            Action t = new Action(() =>
+            Action flushday = new Action(() =>
             {
                 // lastdate is still empty before the first race, so the first call writes nothing.
                 if (lastdate != "")
@@ -395,7 +395,7 @@ namespace CyvaVio
                 // are reset.
                 if (lastdate != tmp.Substring(0, 10))
                 {
-                    t();
+                    flushday();
                     // There are 12 race slots of 7 characters each. Race n fills characters
                     // (n-1)*7 onward.
                     pstr = "".PadLeft(84, ' ');
@@ -460,15 +460,15 @@ namespace CyvaVio
                 tempstr2 = MakeRacePace(ra_data);
 
                 // These fields are read at offsets 721, 713, 650 and 632. The rating code tests
-                // them as surface (below 23 is turf), distance, condition code and track type.
-                r_rank = Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 721, 2), 0);
+                // them as track code (below 23 is turf), distance, condition code and race type.
+                r_track = Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 721, 2), 0);
                 r_kyori = Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 713, 4), 0);
-                r_timelimit = Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 650, 3), 0);
-                r_track = Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 632, 2), 0);
+                r_jouken = Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 650, 3), 0);
+                r_shubetu = Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 632, 2), 0);
 
                 // A race is rated only if the field at offset 901 is at least 5 and the code at
                 // offset 721 is below 50.
-                if (Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 901, 2), 0) >= 5 && Hanyou.LeftSC(ra_data, 18, 1) == "7" && r_rank < 50)
+                if (Hanyou.ToIntDef(Hanyou.LeftSC(ra_data, 901, 2), 0) >= 5 && Hanyou.LeftSC(ra_data, 18, 1) == "7" && r_track < 50)
                 {
                     float tjikan = BabaHoseiOld(sedata, ra_data);
 
@@ -479,28 +479,28 @@ namespace CyvaVio
                     {
                         // Codes 1–22 at offset 721 are counted as turf, and everything else as
                         // dirt.
-                        if (r_rank > 0 && r_rank < 23) { tmaxflag = true; }
+                        if (r_track > 0 && r_track < 23) { tmaxflag = true; }
                         else { dmaxflag = true; }
                     }
 
                     // Only races of 2000m or less with a usable value feed the day rating.
                     // Condition codes 701 and 702 are excluded.
-                    if (r_kyori <= 2000 && r_timelimit != 701 && r_timelimit != 702 && tjikan != 999)
+                    if (r_kyori <= 2000 && r_jouken != 701 && r_jouken != 702 && tjikan != 999)
                     {
-                        // Races whose pace class is "8" are left out unless the track type is 12
+                        // Races whose pace class is "8" are left out unless the race type is 12
                         // or above.
-                        if (tempstr2.Substring(0, 1) != "8" || r_track >= 12)
+                        if (tempstr2.Substring(0, 1) != "8" || r_shubetu >= 12)
                         {
-                            if (r_rank > 0 && r_rank < 23) //芝
+                            if (r_track > 0 && r_track < 23) //芝
                             {
                                 traces += 1;
                                 // The day keeps the largest race difference per surface, not an
                                 // average.
                                 if (ttime < tjikan) { ttime = tjikan; }
                                 if (r_kyori <= 1800) { t1800flag = true; }
-                                // The 1600m flag needs track type 13 or 14, or type 12 with
+                                // The 1600m flag needs race type 13 or 14, or type 12 with
                                 // condition 999.
-                                if (r_kyori <= 1600 && ((r_track >= 13 && r_track <= 14) || (r_track == 12 && r_timelimit == 999))) { t1600flag = true; }
+                                if (r_kyori <= 1600 && ((r_shubetu >= 13 && r_shubetu <= 14) || (r_shubetu == 12 && r_jouken == 999))) { t1600flag = true; }
                             }
                             else //dart
                             {
@@ -509,14 +509,14 @@ namespace CyvaVio
                                 if (r_kyori <= 1800) { d1800flag = true; }
                                 if (r_kyori <= 1600)
                                 {
-                                    if ((r_track >= 13 && r_track <= 14) || (r_track == 12 && r_timelimit == 999)) { d1600flag = true; }
+                                    if ((r_shubetu >= 13 && r_shubetu <= 14) || (r_shubetu == 12 && r_jouken == 999)) { d1600flag = true; }
                                 }
                             }
                         }
                     }
                 }
 
-                if (r_rank < 50)
+                if (r_track < 50)
                 {
                     int zen3f = 999;
                     int ato3f = 999;
@@ -526,23 +526,23 @@ namespace CyvaVio
                     {
                         // This field (offset 418) is a three-digit value. Zero means it is absent,
                         // and such runners are skipped.
-                        kakuteicount = Hanyou.ToIntDef(Hanyou.LeftSC(sedata[sedataIndex], 418, 3), 0);
+                        agari3f = Hanyou.ToIntDef(Hanyou.LeftSC(sedata[sedataIndex], 418, 3), 0);
                         tempstr3 = Hanyou.LeftSC(sedata[sedataIndex], 370, 3);
-                        if (kakuteicount != 0)
+                        if (agari3f != 0)
                         {
                             // Values tagged "T" at offset 370 that are 340 or less are ignored.
-                            if (!(tempstr3.Substring(0, 1) == "T" && kakuteicount <= 340))
+                            if (!(tempstr3.Substring(0, 1) == "T" && agari3f <= 340))
                             {
                                 // This keeps the two smallest values. For example, inputs 352, 348
                                 // and 350 leave zen3f 348 and ato3f 350.
-                                if (zen3f >= kakuteicount)
+                                if (zen3f >= agari3f)
                                 {
                                     ato3f = zen3f;
-                                    zen3f = kakuteicount;
+                                    zen3f = agari3f;
                                 }
-                                else if (ato3f >= kakuteicount)
+                                else if (ato3f >= agari3f)
                                 {
-                                    ato3f = kakuteicount;
+                                    ato3f = agari3f;
                                 }
                             }
                         }
@@ -562,7 +562,7 @@ namespace CyvaVio
 
 
             // The last day of the course has no following date change, so it is flushed here.
-            t();
+            flushday();
 
             // Both lists were created just for this call, so they are disposed here.
             raList.Dispose();
@@ -607,28 +607,28 @@ namespace CyvaVio
 
         private static float BabaHoseiOld(List<string> sedata, string rstr)
         {
-            int horse_count, zentaikei;
-            int kyori, track, r_timelimit;
+            int horse_count, kyori;
+            int track, shubetu, jouken;
 
             horse_count = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 897, 2), 0);
-            // The value at offset 721 is the code the caller treats as surface, and 713 is the
-            // distance.
-            kyori = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 721, 2), 0);
-            zentaikei = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 713, 4), 0);
-            r_timelimit = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 650, 3), 0);
-            track = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 632, 2), 0);
+            // The value at offset 721 is the track code, 713 the distance, 650 the condition
+            // code and 632 the race type.
+            track = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 721, 2), 0);
+            kyori = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 713, 4), 0);
+            jouken = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 650, 3), 0);
+            shubetu = Hanyou.ToIntDef(Hanyou.LeftSC(rstr, 632, 2), 0);
             string rymd = Hanyou.LeftSC(rstr, 2, 16);
             string grade = Hanyou.LeftSC(rstr, 630, 1);
 
             //全完時計順にソート
             int[] sedataIndex = new int[28];
             int[] chakujun = new int[28];
-            int[] wakuban = new int[28];
+            int[] umaban = new int[28];
             for (int i = 0; i < horse_count; i++)
             {
                 sedataIndex[i] = i;
                 chakujun[i] = Hanyou.ToIntDef(Hanyou.LeftSC(sedata[i], 362, 2), 0);
-                wakuban[i] = Hanyou.ToIntDef(Hanyou.LeftSC(sedata[i], 56, 2), 0);
+                umaban[i] = Hanyou.ToIntDef(Hanyou.LeftSC(sedata[i], 56, 2), 0);
             }
             // Runners are ordered by finishing position. Position 0 goes after all placed runners,
             // and ties are broken by the field at offset 56. After the sort, sedataIndex[0] is the
@@ -639,7 +639,7 @@ namespace CyvaVio
                 {
                     if (chakujun[sedataIndex[j]] != 0 && chakujun[sedataIndex[i]] > chakujun[sedataIndex[j]] ||
                        (chakujun[sedataIndex[i]] == 0 && chakujun[sedataIndex[j]] != 0) ||
-                       (chakujun[sedataIndex[i]] == chakujun[sedataIndex[j]] && wakuban[sedataIndex[i]] > wakuban[sedataIndex[j]]))
+                       (chakujun[sedataIndex[i]] == chakujun[sedataIndex[j]] && umaban[sedataIndex[i]] > umaban[sedataIndex[j]]))
                         Hanyou.Swap<int>(ref sedataIndex[i], ref sedataIndex[j]);
                 }
             }
@@ -648,8 +648,8 @@ namespace CyvaVio
             int tmax = 0;
             // The true flag makes every grade A race class 5, which is handled by the cno >= 4
             // branches in the limit table.
-            int cno2 = ClassNumber(r_timelimit, grade, true);
-            SetBabaHoseiOldJTime(ref tmax, rymd.Substring(8, 2), track, kyori, zentaikei, cno2);
+            int cno2 = ClassNumber(jouken, grade, true);
+            SetBabaHoseiOldJTime(ref tmax, rymd.Substring(8, 2), shubetu, track, kyori, cno2);
 
             // A limit of 0 means no table entry, so the limit check is skipped and the race is
             // still rated.
@@ -670,7 +670,7 @@ namespace CyvaVio
 
 
             //標準タイム取得
-            float m_time = GetStandardTimeOld(Hanyou.ToIntDef(rymd.Substring(0, 4), 0), zentaikei, kyori, rymd.Substring(8, 2));
+            float m_time = GetStandardTimeOld(Hanyou.ToIntDef(rymd.Substring(0, 4), 0), kyori, track, rymd.Substring(8, 2));
             // The lookup returns 0 when it has no entry, and such races are not rated.
             if (m_time == default)
             {
@@ -680,7 +680,7 @@ namespace CyvaVio
 
             //クラス補正値取得
             float c_hosei = -1;
-            SetBabaHoseiOldCHosei(ref c_hosei, track, r_timelimit, kyori, zentaikei);
+            SetBabaHoseiOldCHosei(ref c_hosei, shubetu, jouken, track, kyori);
             if (c_hosei == -1)
             {
                 return 999;
@@ -704,7 +704,7 @@ namespace CyvaVio
                     // The standard is in tenths per 100m. For example, 945 tenths over 1600m is
                     // 945/16 = 59.06, and against a standard of 57.56 + 1.18 = 58.74 this gives
                     // -0.32 (slower than standard).
-                    tt = tt + (m_time - (t / (float)(zentaikei / 100f)));
+                    tt = tt + (m_time - (t / (kyori / 100f)));
                     cnt = cnt + 1;
                 }
             }
