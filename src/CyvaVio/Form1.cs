@@ -697,7 +697,7 @@ namespace CyvaVio
                 {
                     return false;
                 }
-                oddsFlag = strlist.list[0].Substring(0, 1) == "1" ? true : false;
+                oddsFlag = strlist.list[0].Substring(0, 1) == "1";
             }
             return true;
         }
@@ -2176,8 +2176,7 @@ namespace CyvaVio
 
                                 // Rebuilds the record around the new code: 650 + 3 + 633 = 1286
                                 // bytes, the RA length.
-                                string strtmp = Hanyou.LeftSC(str, 0, 650) + String.Format("{0:D3}", jyouken) + Hanyou.LeftSC(str, 653, 633);
-                                str = strtmp;
+                                str = Hanyou.LeftSC(str, 0, 650) + String.Format("{0:D3}", jyouken) + Hanyou.LeftSC(str, 653, 633);
                             }
                             break;
                         case "SE":
@@ -2438,14 +2437,14 @@ namespace CyvaVio
             }
             
             int strl = Hanyou.ByteLength(str);
-            int hexptr = did == "KRS" ? 0 : 2;
+            int codepos = did == "KRS" ? 0 : 2;
 
-            if (strl < len + hexptr)
+            if (strl < len + codepos)
             {
                 return "";
             }
 
-            return Hanyou.LeftSC(str, hexptr, len);
+            return Hanyou.LeftSC(str, codepos, len);
         }
         /// <summary>
         /// Maps a record key to its data file under DataPath\&lt;did&gt;\. code must be long enough
@@ -2858,7 +2857,7 @@ namespace CyvaVio
 
             foreach (string idx in raidxlist.list)
             {
-                string code, hetekey, racekey;
+                string code, kakostr, racekey;
                 // The first 16 characters of an RA index row are the race key.
                 code = idx.Substring(0, 16);
                 year = Hanyou.ToIntDef(code.Substring(0, 4), 0);
@@ -2993,7 +2992,7 @@ namespace CyvaVio
                                 // 16-character race key form the 26-character key. The SE kind
                                 // character follows at 26 and its 8-digit date at 27–34;
                                 // UpdateKakoData and JVCheckUpdate read those positions.
-                                hetekey = Hanyou.LeftSC(se, 18, 10)
+                                kakostr = Hanyou.LeftSC(se, 18, 10)
                                     + Hanyou.LeftSC(se, 2, 16)
                                     + Hanyou.LeftSC(se, 30, 9)
                                     + racekey
@@ -3013,7 +3012,7 @@ namespace CyvaVio
                                     + Hanyou.LeftSC(se, 559, 5)
                                     + Hanyou.LeftSC(se, 565, 16)
                                     ;
-                                kakolist.list.Add(hetekey);
+                                kakolist.list.Add(kakostr);
                             }
                             if (updateflag == true)
                             {
@@ -3055,7 +3054,6 @@ namespace CyvaVio
             string fname, kname;
             string skey, kaname = "";
             int kapos;
-            int day;
             int keylen = GetJVDataCodeLength("KRS");
             int tmpadd = 0;
             int tmpupdate = 0;
@@ -3145,24 +3143,24 @@ namespace CyvaVio
                 {
                     // Insert results are handled as in AddBuff: −2 is malformed and aborts, −1
                     // means added, and 0 or more is the index of the row with the same key.
-                    day = ka.Insert(k, 26, 0);
-                    if (day == -2)
+                    kapos = ka.Insert(k, 26, 0);
+                    if (kapos == -2)
                     {
                         AddLog("データ不備 : " + skey + " " + System.IO.Path.GetFileName(fname), false);
                         errflag = true;
                         break;
                     }
-                    if (day == -1)
+                    if (kapos == -1)
                     {
                         updatekaflag = true;
                         tmpadd++;
                     }
-                    else if (day >= 0)
+                    else if (kapos >= 0)
                     {
-                        string kstr = ka.list[day];
+                        string kstr = ka.list[kapos];
                         if (JVCheckUpdate(keylen + 1, keylen , kstr, k))
                         {
-                            ka.list[day] = k;
+                            ka.list[kapos] = k;
                             updatekaflag = true;
                             tmpupdate++;
                         }
@@ -3238,7 +3236,7 @@ namespace CyvaVio
                         tmpcnt++;
                         if (tmpcnt % 1000 == 1 || tmpcnt == tmpid.list.Count)
                         {
-                            WriteLog("インデックス更新 " + (i + 1).ToString() + "/6  " + string.Format("{0, 8}", tmpcnt).ToString() + "/" + string.Format("{0, 8}", tmpid.list.Count).ToString(), true, updpos);
+                            WriteLog("インデックス更新 " + (i + 1).ToString() + "/6  " + string.Format("{0, 8}", tmpcnt) + "/" + string.Format("{0, 8}", tmpid.list.Count), true, updpos);
                             Application.DoEvents();
                         }
                         //ファイル名
@@ -3278,39 +3276,39 @@ namespace CyvaVio
 
                             update = false;
                         }
-                        int day;
+                        int edpos;
                         // Same SE matching rule as in AddBuff: the full key when chars 16–25 are
                         // zeros, otherwise the first 26 characters.
                         if (tmpstr == "SE")
                         {
                             if (idx.Substring(16, 10) == "0000000000")
                             {
-                                day = edlist.Insert(idx, keylen, 0);
+                                edpos = edlist.Insert(idx, keylen, 0);
                             }
                             else
                             {
-                                day = edlist.Insert(idx, keylen - 2, 0);
+                                edpos = edlist.Insert(idx, keylen - 2, 0);
                             }
                         }
                         else
                         {
-                            day = edlist.Insert(idx, keylen, 0);
+                            edpos = edlist.Insert(idx, keylen, 0);
                         }
 
-                        if (day == -2)
+                        if (edpos == -2)
                         {
                             AddLog("データ不備 : " + tmpstr + idx + "(" + keylen.ToString() + ")", false);
                             return false;
                         }
-                        else if (day == -1)
+                        else if (edpos == -1)
                         {
                             update = true;
                         }
-                        else if (day >= 0)
+                        else if (edpos >= 0)
                         {
                             // A stored row with the same key is always overwritten by the
                             // collected one.
-                            edlist.list[day] = idx;
+                            edlist.list[edpos] = idx;
                             update = true;
                         }
                         fname = edbn;
@@ -3393,8 +3391,8 @@ namespace CyvaVio
                             cnt++;
                             if(cnt % 10==0)
                             {
-                                WriteLog("インデックス更新 " + (i + 1).ToString() + "/6" + "(" + string.Format("{0, 4}", cnt).ToString() + "/"
-                                    + string.Format("{0, 4}", tmpfiles.Length).ToString() + ")", true,updpos);
+                                WriteLog("インデックス更新 " + (i + 1).ToString() + "/6" + "(" + string.Format("{0, 4}", cnt) + "/"
+                                    + string.Format("{0, 4}", tmpfiles.Length) + ")", true,updpos);
                             }
                             TStringList tmplist = new TStringList(fn, null);
                             if (tmplist.list.Count <= 0)
@@ -3447,8 +3445,8 @@ namespace CyvaVio
                         if(tmpcnt % 1000 == 1)
                         {
                             WriteLog("インデックス更新 " + (i + 1).ToString() + "/6  " 
-                                + string.Format("{0, 8}", tmpcnt).ToString() + "/" 
-                                + string.Format("{0, 8}", tmpid.list.Count).ToString(), true, updpos);
+                                + string.Format("{0, 8}", tmpcnt) + "/" 
+                                + string.Format("{0, 8}", tmpid.list.Count), true, updpos);
                             Application.DoEvents();
                         }
                         //ファイル名
@@ -3492,37 +3490,37 @@ namespace CyvaVio
 
                             update = false;
                         }
-                        int day;
+                        int edpos;
                         if (tmpstr == "SE")
                         {
                             if (idx.Substring(16, 10) == "0000000000")
                             {
-                                day = edlist.Insert(idx, keylen, 0);
+                                edpos = edlist.Insert(idx, keylen, 0);
                             }
                             else
                             {
-                                day = edlist.Insert(idx, keylen -2, 0);
+                                edpos = edlist.Insert(idx, keylen -2, 0);
                             }
                         }
                         else
                         {
-                            day = edlist.Insert(idx, keylen, 0);
+                            edpos = edlist.Insert(idx, keylen, 0);
                         }
 
-                        if (day == -2)
+                        if (edpos == -2)
                         {
                             AddLog("データ不備 : " + tmpstr + idx + "(" + keylen.ToString() + ")", false);
                             tmpid.Dispose();
                             tmpid = null;
                             return false;
                         }
-                        else if (day == -1)
+                        else if (edpos == -1)
                         {
                             update = true;
                         }
-                        else if (day >= 0)
+                        else if (edpos >= 0)
                         {
-                            edlist.list[day] = idx;
+                            edlist.list[edpos] = idx;
                             update = true;
                         }
                         fname = edbn;
@@ -3629,7 +3627,7 @@ namespace CyvaVio
                 string fname;
                 string prekey = "";
                 string kykey;
-                int day;
+                int sspos;
                 int keyp = 0;
                 int addc = 0;
                 int updc = 0;
@@ -3645,9 +3643,9 @@ namespace CyvaVio
                 {
                     System.Windows.Forms.Application.DoEvents();
                     string did = Hanyou.LeftSC(buffList[keyp], 0, 2);
-                    int datacode = GetJVDataCodeLength(did);
+                    int keylen = GetJVDataCodeLength(did);
                     // A record id with no known key length is skipped one row at a time.
-                    if (datacode == -1)
+                    if (keylen == -1)
                     {
                         keyp++;
                         continue;
@@ -3675,25 +3673,25 @@ namespace CyvaVio
                     // one file would be loaded and saved more than once.
                     if (did == "HN")
                     {
-                        tmplist = tmplist.OrderBy(line => GetDataFileName(did,(Hanyou.LeftSC(line, 210, 1) == "2" ? "2" : "1") + Hanyou.LeftSC(line, 2, datacode),
+                        tmplist = tmplist.OrderBy(line => GetDataFileName(did,(Hanyou.LeftSC(line, 210, 1) == "2" ? "2" : "1") + Hanyou.LeftSC(line, 2, keylen),
                             " ")).ToList();
                     }
                     else if(did == "SE")
                     {
-                        tmplist = tmplist.OrderBy(line => GetDataFileName(did, Hanyou.LeftSC(line, 2, datacode), 
+                        tmplist = tmplist.OrderBy(line => GetDataFileName(did, Hanyou.LeftSC(line, 2, keylen), 
                             Hanyou.LeftSC(line, 30, 1))).ToList();
                     }
                     else
                     {
-                        tmplist = tmplist.OrderBy(line => GetDataFileName(did, Hanyou.LeftSC(line, 2, datacode), " ")).ToList();
+                        tmplist = tmplist.OrderBy(line => GetDataFileName(did, Hanyou.LeftSC(line, 2, keylen), " ")).ToList();
                     }
                     foreach (string tstr in tmplist)
                     {
                         // Converted layout used throughout: chars 0–1 are the record id, then
-                        // comes a key of datacode characters, then one kind character at 2 +
-                        // datacode, then an 8-digit date at 3 + datacode. For RA (datacode 16) the
+                        // comes a key of keylen characters, then one kind character at 2 +
+                        // keylen, then an 8-digit date at 3 + keylen. For RA (keylen 16) the
                         // key is chars 2–17, the kind char is 18 and the date is chars 19–26.
-                        kykey = Hanyou.LeftSC(tstr, 2, datacode);
+                        kykey = Hanyou.LeftSC(tstr, 2, keylen);
                         babaflag = false;
                         if(did =="HN")
                         {
@@ -3784,32 +3782,32 @@ namespace CyvaVio
                         // Kind character "0" marks a deletion. The stored row is removed only when
                         // the incoming 8-digit date is the same or newer; an older deletion leaves
                         // it in place.
-                        if (Hanyou.LeftSC(tstr, 2 + datacode, 1) == "0")
+                        if (Hanyou.LeftSC(tstr, 2 + keylen, 1) == "0")
                         {
                             //既存データがあれば削除する　※既存より古いデータの場合は何もしない
                             if(did == "SE")
                             {
                                 if(kykey.Substring(16,10) == "0000000000")
                                 {
-                                    day = ss.IndexOf(kykey, 2);
+                                    sspos = ss.IndexOf(kykey, 2);
                                 }
                                 else
                                 {
-                                    day = ss.IndexOf(Hanyou.LeftSC(kykey,0,26), 2);
+                                    sspos = ss.IndexOf(Hanyou.LeftSC(kykey,0,26), 2);
                                 }
                             }
                             else
                             {
-                                day = ss.IndexOf(kykey, 2);
+                                sspos = ss.IndexOf(kykey, 2);
                             }
-                            if (day >= 0)
+                            if (sspos >= 0)
                             {
-                                string sss = ss.list[day];
-                                int t1 = Hanyou.ToIntDef(Hanyou.LeftSC(tstr, 3 + datacode, 8), 0);
-                                int t2 = Hanyou.ToIntDef(Hanyou.LeftSC(sss, 3 + datacode, 8), 0);
+                                string sss = ss.list[sspos];
+                                int t1 = Hanyou.ToIntDef(Hanyou.LeftSC(tstr, 3 + keylen, 8), 0);
+                                int t2 = Hanyou.ToIntDef(Hanyou.LeftSC(sss, 3 + keylen, 8), 0);
                                 if (t1 >= t2)
                                 {
-                                    ss.list.RemoveAt(day);
+                                    ss.list.RemoveAt(sspos);
                                     updateindex = true;
                                     delc++;
                                 }
@@ -3825,28 +3823,28 @@ namespace CyvaVio
                             {
                                 if (kykey.Substring(16, 10) == "0000000000")
                                 {
-                                    day = ss.Insert(tstr, datacode, 2);
+                                    sspos = ss.Insert(tstr, keylen, 2);
                                 }
                                 else
                                 {
-                                    day = ss.Insert(tstr, datacode -2, 2);
+                                    sspos = ss.Insert(tstr, keylen -2, 2);
                                 }
                             }
                             else
                             {
-                                day = ss.Insert(tstr, datacode, 2);
+                                sspos = ss.Insert(tstr, keylen, 2);
                             }
 
                             // Insert results are handled as follows: −2 is a malformed row and
                             // aborts the batch, −1 means a new row was added, and 0 or more is the
                             // index of a stored row with the same key.
-                            if (day == -2)
+                            if (sspos == -2)
                             {
-                                AddLog("データ不備 : " + did + tstr + "(" + datacode.ToString() + ")", false);
+                                AddLog("データ不備 : " + did + tstr + "(" + keylen.ToString() + ")", false);
                                 ret = false;
                                 break;
                             }
-                            else if (day == -1)
+                            else if (sspos == -1)
                             {
                                 // Index keys are collected only during incremental updates. A
                                 // first-time setup rebuilds every index from the complete data
@@ -3861,15 +3859,15 @@ namespace CyvaVio
                                     babaflag = true;
                                 }
                             }
-                            else if (day >= 0)
+                            else if (sspos >= 0)
                             {
-                                string strc = ss.list[day];
+                                string strc = ss.list[sspos];
                                 // The stored row is replaced only when JVCheckUpdate ranks the
                                 // incoming one higher. Identical or older rows leave the file
                                 // untouched and add no index key.
-                                if (JVCheckUpdate(3 + datacode, 2 + datacode, strc, tstr))
+                                if (JVCheckUpdate(3 + keylen, 2 + keylen, strc, tstr))
                                 {
-                                    ss.list[day] = tstr;
+                                    ss.list[sspos] = tstr;
                                     updateindex = true;
                                     updc++;
                                     AddIndexData(did, tstr, !setupFlag);
@@ -3890,8 +3888,8 @@ namespace CyvaVio
                             // Only races whose first six key digits reach babahoseiYM are
                             // registered here. The list is keyed on the 16-character race key, and
                             // −2 from Insert aborts like any malformed row.
-                            day = babahoseilist.Insert(kykey, 16, 0);
-                            if (day == -2)
+                            sspos = babahoseilist.Insert(kykey, 16, 0);
+                            if (sspos == -2)
                             {
                                 AddLog("データ不備 : BH" + kykey, false);
                                 ret = false;
@@ -3950,8 +3948,6 @@ namespace CyvaVio
 
                 //バッファクリア
                 buffList.Clear();
-                buffList = null;
-                buffList = new List<string>();
                 // The caller's list was emptied by Clear above, and the size counter is reset with
                 // it, so the next batch is measured from zero.
                 totalbuffsize = 0;
