@@ -237,7 +237,7 @@ namespace CustomControl
         bool OnMouseFlag = false;
         public bool LastEnabled = true;
         //チェックマーク画像（最初の描画で一度だけ読み込む）
-        static Bitmap frImageLoad;
+        static Bitmap checkImage;
         #endregion
         /// <summary>
         /// The defaults are a 100×32 hand-cursor button using the shared GDI font, 14 pt bold.
@@ -585,9 +585,7 @@ namespace CustomControl
                 fnt = new Font(FontName, StringSize, FontStyle.Italic);
             else
                 fnt = new Font(FontName, StringSize);
-            Point P = (FFuchi <= 0) ?
-                            TGDI.GetTextCenter(g, fnt, Caption, Width, Height) :
-                            TGDI.GetTextCenter(g, fnt, Caption, Width, Height);
+            Point P = TGDI.GetTextCenter(g, fnt, Caption, Width, Height);
             // Raised buttons lift the caption 1 px to match the face, which is 3 px shorter than
             // the control.
             if (FD3Button)
@@ -602,11 +600,11 @@ namespace CustomControl
                 // The bitmap is a grid of 12×12 cells. The column picks checked (x 12) or
                 // unchecked (x 0), and the row picks enabled (y 0) or disabled (y 12). The glyph
                 // is drawn at x 8..20, and the caption starts at x 28.
-                if (frImageLoad == null)
-                    frImageLoad = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("MakeControl.Control.CheckBox.bmp"));
+                if (checkImage == null)
+                    checkImage = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("CyvaVio.Control.CheckBox.bmp"));
                 int defx = FDown ? 12 : 0;
                 int defy = Enabled ? 0 : 12;
-                g.DrawImage(frImageLoad, new Rectangle(8, (Height - 12) / 2, 12, 12), defx, defy, 12, 12, GraphicsUnit.Pixel);
+                g.DrawImage(checkImage, new Rectangle(8, (Height - 12) / 2, 12, 12), defx, defy, 12, 12, GraphicsUnit.Pixel);
             }
             else
                 LeftPos = P.X;

@@ -85,7 +85,7 @@ namespace CustomControl
         }
 
         /// <summary>
-        /// No shown code in this class reads or writes this field.
+        /// EnabledControls keeps the enabled state here while it disables the control.
         /// </summary>
         public bool LastEnabled = true;
         private bool OnMouseFlag;
@@ -119,7 +119,6 @@ namespace CustomControl
             // and text starting at x=20. Height is 1.5 times the text height, e.g. 16 becomes 24.
             if (ResizeFlag && Caption != string.Empty)
             {
-                StringFormat sf = new StringFormat();
                 Font font;
                 string fontname = UseFont ? TGDI.GDIFontName : Font.Name;
                 if (StringBold && StringItalic)
@@ -135,7 +134,6 @@ namespace CustomControl
                 Width = (int)r.Width + 28;
                 Height = (int)(r.Height * 1.5);
                 font.Dispose();
-                sf.Dispose();
             }
 
             // The parent is drawn first so that a skipped background fill leaves the parent
@@ -160,7 +158,6 @@ namespace CustomControl
             Graphics g = pe.Graphics;
 
             Font font;
-            StringFormat sf = new StringFormat();
             string fontname = UseFont ? TGDI.GDIFontName : Font.Name;
             if (StringBold && StringItalic)
                 font = new Font(fontname, StringSize, FontStyle.Bold | FontStyle.Italic);
@@ -226,7 +223,6 @@ namespace CustomControl
             }
 
             font.Dispose();
-            sf.Dispose();
         }
 
 
@@ -259,7 +255,7 @@ namespace CustomControl
 
             // The state toggles on button press, not on release, so Changed fires before MouseUp
             // and Click.
-            FChecked = FChecked == false ? true : false;
+            FChecked = !FChecked;
 
             //フォーカス
             if (TabStop)

@@ -38,7 +38,7 @@ namespace CustomControl
                 FFontSize = value;
 
                 // Each set creates a new Font and drops the old one without disposing it here.
-                this.Font = new Font(VALTETRA.GDI.TGDI.GDIFontName, (float)FFontSize);
+                this.Font = new Font(VALTETRA.GDI.TGDI.GDIFontName, FFontSize);
 
                 this.Invalidate();
             }
@@ -105,7 +105,7 @@ namespace CustomControl
         public ListGrid()
            : base()
         {
-            this.Font = new Font(VALTETRA.GDI.TGDI.GDIFontName, (float)FFontSize);
+            this.Font = new Font(VALTETRA.GDI.TGDI.GDIFontName, FFontSize);
         }
 
         protected override void InitLayout()
@@ -142,7 +142,6 @@ namespace CustomControl
             // Row height is one line of "0" plus 4 pixels, e.g. 16 becomes 20. This needs a window
             // handle. The template only affects rows added after this.
             using (Graphics g = Graphics.FromHwnd(this.Handle))
-            using (StringFormat sf = new StringFormat())
             using (Font myFont = new Font(VALTETRA.GDI.TGDI.GDIFontName, this.Font.Size))
             {
                 RectangleF rsf = VALTETRA.GDI.TGDI.GetRegions(g, myFont, "0");
@@ -174,7 +173,7 @@ namespace CustomControl
             }
 
             //一番下にあるか
-            int removeCount = Rows.Add(); //追加
+            int rowIndex = Rows.Add(); //追加
             int visibleCount = VisibleRowCount();
             // The view only follows new rows when it was already within two rows of the bottom.
             // Otherwise the user's scroll position is kept.
@@ -182,7 +181,7 @@ namespace CustomControl
                 this.TopRow = this.Rows.Count - 1;
 
             //1列目
-            Rows[removeCount].Cells[0].Value = str;
+            Rows[rowIndex].Cells[0].Value = str;
         }
 
         /// <summary>
@@ -427,8 +426,6 @@ namespace CustomControl
 
             int x = e.CellBounds.X;
             int y = e.CellBounds.Y;
-            int sw = e.CellBounds.Width;
-            int sh = e.CellBounds.Height;
 
             //背景
             using (SolidBrush b = new SolidBrush((e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected ? VALTETRA.GDI.TGDI.DefaultSelectColor : Color.White))
