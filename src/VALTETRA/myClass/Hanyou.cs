@@ -474,7 +474,7 @@ namespace VALTETRA.myClass
         public static float ToFloatDef(this string s, float def) { float i; if (!float.TryParse(s, out i)) return def; return i; }
         public static double ToDoubleDef(this string s, double def) { double i; if (!double.TryParse(s, out i)) return def; return i; }
         //文字数 < 位置 だったら、既定値が返る
-        public static bool ToBoolDef(this string str, int pos, bool def) { if (str.Length < pos + 1) return def; return str.Substring(pos, 1) == "1" ? true : false; }
+        public static bool ToBoolDef(this string str, int pos, bool def) { if (str.Length < pos + 1) return def; return str.Substring(pos, 1) == "1"; }
         /// <summary>
         /// Text that fails to parse, including an out-of-range value, returns def.
         /// </summary>
@@ -825,7 +825,7 @@ namespace VALTETRA.myClass
             // yyyyMMdd of the local date.
             DateTime dt = System.DateTime.Now;
             string buf = string.Format("{0:0000}{1:00}{2:00}", dt.Year, dt.Month, dt.Day);
-            return string.Format(buf);
+            return buf;
         }
 
         //日数比
@@ -836,7 +836,7 @@ namespace VALTETRA.myClass
             DateTime d1 = (now == string.Empty || now.Length < 8) ? System.DateTime.Now : new DateTime(now.Substring(0, 4).ToIntDef(0), now.Substring(4, 2).ToIntDef(0), now.Substring(6, 2).ToIntDef(0));
             DateTime d2 = new DateTime(last.Substring(0, 4).ToIntDef(0), last.Substring(4, 2).ToIntDef(0), last.Substring(6, 2).ToIntDef(0));
             TimeSpan ts = d1 - d2;
-            return (int)ts.Days;
+            return ts.Days;
         }
         //分比
         public static int GetMinutes(string now, string last)
