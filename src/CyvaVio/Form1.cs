@@ -1427,9 +1427,9 @@ namespace CyvaVio
                 "YSCH","DIFN","BLDN","RACE","TOKU"
             };
 
-            string toversion = "";
+            string todate = "";
             string fromdate;
-            toversion = Hanyou.GetDateString();
+            todate = Hanyou.GetDateString();
             int i;
             int findex;
             int tmpi;
@@ -1470,7 +1470,7 @@ namespace CyvaVio
                     {
                         fd.option = 4;
                     }
-                    else if (Hanyou.GetDays(toversion, fromdate.Substring(0, 8)) >= 365)
+                    else if (Hanyou.GetDays(todate, fromdate.Substring(0, 8)) >= 365)
                     {
                         fd.option =4;
                     }
@@ -1483,7 +1483,7 @@ namespace CyvaVio
                     // Example: a stored time in year Y with current year Y+2 gives three requests.
                     // The first is "<stored>-Y9999999999", then "(Y+1)0101000000-(Y+1)9999999999",
                     // and the same for Y+2.
-                    if (fd.option == 4 && toversion.Substring(0, 4) != fromdate.Substring(0, 4)
+                    if (fd.option == 4 && todate.Substring(0, 4) != fromdate.Substring(0, 4)
                         && ds != "YSCH" && ds != "DIFF" && ds != "DIFN" && ds != "TOKU")
                     {
                         if (fromdate.Substring(0, 4) == "0000")
@@ -1500,7 +1500,7 @@ namespace CyvaVio
                         // reused for the next year.
                         fromlist.Add(fd);
 
-                        for (i = Hanyou.ToIntDef(fromdate.Substring(0, 4), 0) + 1; i <= Hanyou.ToIntDef(toversion.Substring(0, 4), 0); i++)
+                        for (i = Hanyou.ToIntDef(fromdate.Substring(0, 4), 0) + 1; i <= Hanyou.ToIntDef(todate.Substring(0, 4), 0); i++)
                         {
                             // The loop starts at the stored year + 1, which is 1 for an all-zero
                             // from-date; the clamp jumps straight to 1987.
@@ -2839,7 +2839,7 @@ namespace CyvaVio
             bool breakflag = false;
             string fname, sename;
             string rsname = "";
-            string sep = "";
+            string sepname = "";
             TStringList kakolist = new TStringList();
             TStringList rspair = new TStringList();
             TStringList sepair = new TStringList();
@@ -2903,7 +2903,7 @@ namespace CyvaVio
                     }
                     rsname = fname;
                 }
-                if (sename != sep && System.IO.File.Exists(sename))
+                if (sename != sepname && System.IO.File.Exists(sename))
                 {
                     if (sepair.LoadFromFile(sename, null))
                     {
@@ -2918,7 +2918,7 @@ namespace CyvaVio
                         updateflag = true;
                         break;
                     }
-                    sep = sename;
+                    sepname = sename;
                 }
                 rspos = rspair.IndexOf(code, 2);
                 // The fixed offsets used below assume the RA row is exactly ralen bytes; any other

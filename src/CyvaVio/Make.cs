@@ -285,7 +285,7 @@ namespace CyvaVio
             float ttime = 0;
             float dtime = 0;
 
-            string tempstr3, tempstr2, tempstr1;
+            string chakusa, pace, paceslot;
             int agari3f, r_track, horse_count, r_jouken, r_kyori, r_shubetu;
             
 
@@ -375,16 +375,16 @@ namespace CyvaVio
                 // The 16-character key holds year and month (0–5), then two characters, the course
                 // (8–9) and more fields, with the race number at 14–15. The first 10 characters
                 // identify one meeting day.
-                string tmp = Hanyou.LeftSC(ra_data, 2, 16);
+                string racekey = Hanyou.LeftSC(ra_data, 2, 16);
                 // Because raList is sorted, the first record with a later year and month ends the
                 // scan.
-                if (Hanyou.ToIntDef(tmp.Substring(0, 6), 0) > Hanyou.ToIntDef(code.Substring(0, 6), 0)) { break; }
+                if (Hanyou.ToIntDef(racekey.Substring(0, 6), 0) > Hanyou.ToIntDef(code.Substring(0, 6), 0)) { break; }
                 // Records for other courses in the same month are skipped.
-                if (tmp.Substring(0, 6) + tmp.Substring(8, 2) != code) { continue; }
+                if (racekey.Substring(0, 6) + racekey.Substring(8, 2) != code) { continue; }
 
                 // Once a day is marked by a runner-count mismatch, its remaining races are
                 // skipped.
-                if (tmp.Substring(0, 10) == notmakedate) { continue; } //馬場差造用日付は作成しない
+                if (racekey.Substring(0, 10) == notmakedate) { continue; } //馬場差造用日付は作成しない
 
 
                 // This is the declared number of runners. It is compared below with the runner
@@ -393,7 +393,7 @@ namespace CyvaVio
 
                 // A new meeting day starts here. The previous day is flushed before the counters
                 // are reset.
-                if (lastdate != tmp.Substring(0, 10))
+                if (lastdate != racekey.Substring(0, 10))
                 {
                     flushday();
                     // There are 12 race slots of 7 characters each. Race n fills characters
@@ -409,7 +409,7 @@ namespace CyvaVio
                     d1600flag = false;
                     tmaxflag = false;
                     dmaxflag = false;
-                    lastdate = tmp.Substring(0, 10);
+                    lastdate = racekey.Substring(0, 10);
                 }
 
                 List<string> sedata = new List<string>();
@@ -418,7 +418,7 @@ namespace CyvaVio
 
                 // A negative index means the race has no runner records, and the race is skipped
                 // without touching the day's flags.
-                int seindex = seList.IndexOf(tmp, 2);
+                int seindex = seList.IndexOf(racekey, 2);
                 if (seindex < 0) { continue; }
 
                 for (int st = seindex; st < seList.list.Count; st++)
@@ -429,7 +429,7 @@ namespace CyvaVio
 
                     // Runners of one race are contiguous after sorting, so the first record with a
                     // different key ends the race.
-                    if (tmp != Hanyou.LeftSC(sestr, 2, 16))
+                    if (racekey != Hanyou.LeftSC(sestr, 2, 16))
                     {
                         break;
                     }
@@ -448,7 +448,7 @@ namespace CyvaVio
                 if (horse_count != sedata.Count)
                 {
                     dfuritsuflag = true;
-                    notmakedate = tmp.Substring(0, 10);
+                    notmakedate = racekey.Substring(0, 10);
                 }
 
                 if (dfuritsuflag) { continue; }
@@ -457,7 +457,7 @@ namespace CyvaVio
                 // sort in BabaHoseiOld uses the same field as its tie-break.
                 sedata = sedata.OrderBy(s => Hanyou.LeftSC(s, 56, 2)).ToList();
 
-                tempstr2 = MakeRacePace(ra_data);
+                pace = MakeRacePace(ra_data);
 
                 // These fields are read at offsets 721, 713, 650 and 632. The rating code tests
                 // them as track code (below 23 is turf), distance, condition code and race type.
@@ -489,7 +489,7 @@ namespace CyvaVio
                     {
                         // Races whose pace class is "8" are left out unless the race type is 12
                         // or above.
-                        if (tempstr2.Substring(0, 1) != "8" || r_shubetu >= 12)
+                        if (pace.Substring(0, 1) != "8" || r_shubetu >= 12)
                         {
                             if (r_track > 0 && r_track < 23) //芝
                             {
@@ -527,11 +527,11 @@ namespace CyvaVio
                         // This field (offset 418) is a three-digit value. Zero means it is absent,
                         // and such runners are skipped.
                         agari3f = Hanyou.ToIntDef(Hanyou.LeftSC(sedata[sedataIndex], 418, 3), 0);
-                        tempstr3 = Hanyou.LeftSC(sedata[sedataIndex], 370, 3);
+                        chakusa = Hanyou.LeftSC(sedata[sedataIndex], 370, 3);
                         if (agari3f != 0)
                         {
                             // Values tagged "T" at offset 370 that are 340 or less are ignored.
-                            if (!(tempstr3.Substring(0, 1) == "T" && agari3f <= 340))
+                            if (!(chakusa.Substring(0, 1) == "T" && agari3f <= 340))
                             {
                                 // This keeps the two smallest values. For example, inputs 352, 348
                                 // and 350 leave zen3f 348 and ato3f 350.
@@ -550,12 +550,12 @@ namespace CyvaVio
                     // The slot is the pace class plus two three-digit values, for example
                     // "4348350". A value still at 999, or 99 or below, is written as three spaces,
                     // which keeps the slot at 7 characters.
-                    tempstr1 = tempstr2.Substring(0, 1) + (((zen3f != 999) && (zen3f > 99)) ? string.Format("{0:D3}", zen3f) : "   ") + (((ato3f != 999) && (ato3f > 99)) ? string.Format("{0:D3}", ato3f) : "   ");
+                    paceslot = pace.Substring(0, 1) + (((zen3f != 999) && (zen3f > 99)) ? string.Format("{0:D3}", zen3f) : "   ") + (((ato3f != 999) && (ato3f > 99)) ? string.Format("{0:D3}", ato3f) : "   ");
 
                     // The race number from the key sets the slot. Race 12 uses characters 77–83,
                     // and a race number above 12 or below 1 would fall outside the 84 characters.
-                    pstr = pstr.Remove((Hanyou.ToIntDef(tmp.Substring(14, 2), 0) - 1) * 7, 7);
-                    pstr = pstr.Insert((Hanyou.ToIntDef(tmp.Substring(14, 2), 0) - 1) * 7, tempstr1);
+                    pstr = pstr.Remove((Hanyou.ToIntDef(racekey.Substring(14, 2), 0) - 1) * 7, 7);
+                    pstr = pstr.Insert((Hanyou.ToIntDef(racekey.Substring(14, 2), 0) - 1) * 7, paceslot);
                 }
             } //foreach ra_data
 
