@@ -3888,8 +3888,7 @@ namespace CyvaVio
                             // Only races whose first six key digits reach babahoseiYM are
                             // registered here. The list is keyed on the 16-character race key, and
                             // −2 from Insert aborts like any malformed row.
-                            sspos = babahoseilist.Insert(kykey, 16, 0);
-                            if (sspos == -2)
+                            if (babahoseilist.Insert(kykey, 16, 0) == -2)
                             {
                                 AddLog("データ不備 : BH" + kykey, false);
                                 ret = false;
